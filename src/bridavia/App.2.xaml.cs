@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace bridavia
+{
+	public partial class App : Application
+	{
+        
+    }
+}
