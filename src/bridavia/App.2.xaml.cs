@@ -1,9 +1,0 @@
-using System.Windows;
-
-namespace bridavia
-{
-	public partial class App : Application
-	{
-        
-    }
-}
