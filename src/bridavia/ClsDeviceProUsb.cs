@@ -235,7 +235,7 @@ namespace bridavia
 
         /// <summary>
         /// Takes the first 38 bytes of carddata as text. Characters 8-13 are read as hex: the first
-        /// 2 digits times 65536 plus the next 4 digits mod 16383. For example "01" and "0010" give
+        /// 2 digits times 65536 plus the next 4 digits mod 16384 (their low 14 bits). For example "01" and "0010" give
         /// 1*65536 + 16 = 65552.
         /// </summary>
         public static string strHotelinfo()
@@ -250,7 +250,7 @@ namespace bridavia
             strHotelid = strcarddata.Substring(8, 6);
             // Convert.ToInt32 with base 16 throws FormatException on non-hex characters.
             int ret1 = System.Convert.ToInt32(strHotelid.Substring(0, 2), 16);
-            int ret2 = System.Convert.ToInt32(strHotelid.Substring(2, 4), 16) % 16383;
+            int ret2 = System.Convert.ToInt32(strHotelid.Substring(2, 4), 16) % 16384;
             int inthotelid = ret1 * 65536 + ret2;
 
             // The blank-card check on characters 24-31 runs after the hex parse, so it is reached
