@@ -12,11 +12,12 @@
 
 #define CARD_LENGTH 50
 
-static void put_hotel(char *card, int hotel_id)
+/* The 6 hex digits of a hotel id, as they stand at 8-13 of the card. */
+static void put_hotel(char *to, int hotel_id)
 {
     char hotel[16];
     snprintf(hotel, sizeof hotel, "%02X%04X", (unsigned)hotel_id / 65536 % 256, (unsigned)hotel_id % 65536);
-    memcpy(card + 8, hotel, 6);
+    memcpy(to, hotel, 6);
 }
 
 /* A card text is 50 upper-case hex digits. */
@@ -96,7 +97,7 @@ int GuestCard(int device, int hotel_id, int a, int b, int c, int d,
     memset(card, 'F', CARD_LENGTH);
     card[CARD_LENGTH] = '\0';
     memcpy(card, "60000000", 8);
-    put_hotel(card, hotel_id);
+    put_hotel(card + 8, hotel_id);
     memcpy(card + 14, end, 10);
     memset(card + 24, '0', 8 - length);
     memcpy(card + 32 - length, lock, length);
@@ -126,7 +127,7 @@ int LimitCard(int device, int hotel_id, const unsigned char *data, int zero,
     }
     card[CARD_LENGTH] = '\0';
     memcpy(card, "40000000", 8);
-    put_hotel(card, hotel_id);
+    put_hotel(card + 8, hotel_id);
     memcpy(card + 14, time, 10);
     return store(card, out);
 }
@@ -144,14 +145,13 @@ int GetCardTypeByCardDataStr(const unsigned char *data, unsigned char *out)
 /* 0 and the field copied to out, or 1 no card text, 2 another hotel's card, 3 not a guest card. */
 static int guest_field(int hotel_id, const unsigned char *data, unsigned char *out, int start, int length)
 {
-    char card[CARD_LENGTH + 1];
+    char hotel[6];
     if (!is_card(data))
     {
         return 1;
     }
-    memcpy(card, data, CARD_LENGTH);
-    put_hotel(card, hotel_id);
-    if (memcmp(card + 8, data + 8, 6) != 0)
+    put_hotel(hotel, hotel_id);
+    if (memcmp(hotel, data + 8, 6) != 0)
     {
         return 2;
     }
