@@ -116,7 +116,9 @@ namespace MyWebShowHide
                 {
                     WebResp.Close();
                 }
-                // Any failure, including an HTTP error status, gives "".
+                // Any failure, including an HTTP error status, gives "" and status 2, so the
+                // single-argument overload tries again.
+                intMyreturn = 2;
                 strReturn = "";
             }
 

@@ -31,7 +31,7 @@ namespace bridavia.Tests
         }
 
         [Fact]
-        public void GetReturnsPageBody()
+        public void GetReturnsPageBodyAndRetriesAFailure()
         {
             string strAddress = "http://127.0.0.1:" + FreePort() + "/";
             HttpListener listener = new HttpListener();
@@ -39,9 +39,15 @@ namespace bridavia.Tests
             listener.Start();
             Task.Run(() =>
             {
-                for (int i = 0; i < 2; i++)
+                for (int i = 0; i < 3; i++)
                 {
                     HttpListenerContext context = listener.GetContext();
+                    if (i == 0)
+                    {
+                        context.Response.StatusCode = 500;
+                        context.Response.Close();
+                        continue;
+                    }
                     byte[] bytePage = Encoding.UTF8.GetBytes("page " + context.Request.HttpMethod);
                     context.Response.OutputStream.Write(bytePage, 0, bytePage.Length);
                     context.Response.Close();
