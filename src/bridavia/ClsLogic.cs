@@ -8,9 +8,9 @@ namespace bridavia
     internal class ClsLogic
     {
 
-        static string strlogicurl = "http://test.cardserver.example/";
-        static string strlogicurlweb = "http://test.cardserver.example/";
-        static string strlogicurlwebeb = "http://www.partnerserver.example/";
+        static string strlogicurl = "https://test.cardserver.example/";
+        static string strlogicurlweb = "https://test.cardserver.example/";
+        static string strlogicurlwebeb = "https://www.partnerserver.example/";
         static string strlogicurlwebkz = "https://www.cardserver.example/";
         static string strlogicurllocal = "http://localhost:8080/";
         /// <summary>
