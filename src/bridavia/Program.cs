@@ -25,8 +25,8 @@ namespace bridavia
             catch
             {
                 // Any exception during startup or a link-driven card action ends the process
-                // silently with exit code 0.
-                Environment.Exit(0);
+                // silently with exit code 1.
+                Environment.Exit(1);
             }
         }
 
@@ -91,7 +91,7 @@ namespace bridavia
             if (strargrs.Length >= 1)
             {
 
-                string strmessage = ClsLogic.ProRunFirst(strargrs[0],strargrs[1]);
+                string strmessage = ClsLogic.ProRunFirst(strargrs[0], strargrs.Length > 1 ? strargrs[1] : "");
 
                 // "dilljavanomess" suppresses the message box. Either way the process exits
                 // without showing a window.
