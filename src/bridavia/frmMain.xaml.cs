@@ -51,7 +51,7 @@ namespace bridavia
         private void btnhotelinfo_Click(object sender, RoutedEventArgs e)
         {
             string strre = txtcardno.Text;
-            if (strre.Length > 30)
+            if (strre.Length > 31)
             {
                 string strclear = strre.Substring(24, 8);
                 if (strclear == "FFFFFFFF")
@@ -73,7 +73,12 @@ namespace bridavia
         private void btnlockinfo_Click(object sender, RoutedEventArgs e)
         {
             string strre = txthotelinfo.Text;
-            int inthotel = int.Parse(strre);
+            int inthotel = 0;
+            if (!int.TryParse(strre, out inthotel))
+            {
+                txtlockinfo.Text = "无效酒店信息";
+                return;
+            }
             string strLockinfo = ClsDeviceProUsb.strLockinfo(inthotel);
             txtlockinfo.Text = strLockinfo; 
 
@@ -82,7 +87,12 @@ namespace bridavia
         private void btnlefttime_Click(object sender, RoutedEventArgs e)
         {
             string strre = txthotelinfo.Text;
-            int inthotel = int.Parse(strre);
+            int inthotel = 0;
+            if (!int.TryParse(strre, out inthotel))
+            {
+                txtlefttime.Text = "无效酒店信息";
+                return;
+            }
             string strleft = ClsDeviceProUsb.strLefttime(inthotel);
             txtlefttime.Text = strleft;
             DateTime timeleft = ClsDeviceProUsb.Cardtimefromstr(strleft);
@@ -124,7 +134,12 @@ namespace bridavia
         {
 
             string strre = txthotelinfo.Text;
-            int inthotel = int.Parse(strre);
+            int inthotel = 0;
+            if (!int.TryParse(strre, out inthotel))
+            {
+                lblState.Content = "无效酒店信息";
+                return;
+            }
             string strreturn = ClsDeviceProUsb.cardlose(inthotel);
             lblState.Content = strreturn; 
         }
@@ -139,7 +154,12 @@ namespace bridavia
         private void btnopencard_Click(object sender, RoutedEventArgs e)
         {
             string strre = txthotelinfo.Text;
-            int inthotel = int.Parse(strre);
+            int inthotel = 0;
+            if (!int.TryParse(strre, out inthotel))
+            {
+                lblState.Content = "无效酒店信息";
+                return;
+            }
 
 
             string strLockinfo = txtlockinfo.Text;
