@@ -50,14 +50,17 @@ namespace MyWebShowHide
         }
 
         /// <summary>
-        /// Raises threadEvent asynchronously with CTVReturn as sender. Any exception from
-        /// BeginInvoke, including none subscribed, is swallowed and no event is raised.
+        /// Raises threadEvent asynchronously with CTVReturn as sender, once for each handler.
+        /// With none subscribed the exception is swallowed and no event is raised.
         /// </summary>
         public void runMethod()
         {
             try
             {
-                threadEvent.BeginInvoke(CTVReturn, new EventArgs(), null, null);
+                foreach (EventHandler handler in threadEvent.GetInvocationList())
+                {
+                    handler.BeginInvoke(CTVReturn, new EventArgs(), null, null);
+                }
             }
             catch
             {
