@@ -85,14 +85,14 @@ namespace bridavia
 
                 rk.DeleteSubKey("kzlockcarder", true);
                 rk.Close();
+                MessageBox.Show("驱动卸载成功");
             }
 
             catch
             {
-
+                MessageBox.Show("驱动卸载失败");
             }
 
-            MessageBox.Show("驱动卸载成功");
             Environment.Exit(0);
         }
 
@@ -166,7 +166,7 @@ namespace bridavia
         {
             // Scanning starts at the selected entry. The first index whose opencomm returns 0 is
             // closed again, selected and saved.
-            for (int i = cmbLrcom.SelectedIndex; i <= cmbLrcom.Items.Count; i++)
+            for (int i = cmbLrcom.SelectedIndex; i < cmbLrcom.Items.Count; i++)
             {
                 int nret = ClsDeviceLr.opencomm(i);
                 if (nret == 0)
