@@ -235,8 +235,8 @@ namespace bridavia
 
         /// <summary>
         /// Takes the first 38 bytes of carddata as text. Characters 8-13 are read as hex: the first
-        /// 2 digits times 65536 plus the next 4 digits mod 16384 (their low 14 bits). For example "01" and "0010" give
-        /// 1*65536 + 16 = 65552.
+        /// 2 digits times 65536 plus the next 4 digits mod 16384 (their low 14 bits). For example
+        /// "01" and "0010" give 1*65536 + 16 = 65552.
         /// </summary>
         public static string strHotelinfo()
         {
