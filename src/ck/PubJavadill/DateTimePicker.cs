@@ -6,12 +6,12 @@ namespace ck.PubJavadill
     /// <summary>
     /// 日期时间选择: 勾选框加可编辑的日期时间文本. 未勾选或文本不是日期时 Value 为 null.
     /// </summary>
-    public class Dameer : StackPanel
+    public class DateTimePicker : StackPanel
     {
         private CheckBox chkChecked = new CheckBox();
         private TextBox txtValue = new TextBox();
 
-        public Dameer()
+        public DateTimePicker()
         {
             Orientation = Orientation.Horizontal;
             txtValue.MinWidth = 150;
