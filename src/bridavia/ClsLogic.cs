@@ -356,7 +356,7 @@ namespace bridavia
             )
         {
 
-            int hotelidhex = int.Parse(hotelIdentity);
+            int inthotelid = int.Parse(hotelIdentity);
             string strlocation = strloc;
 
             DateTime dttimeEnd = CardtimefromSend(stretm);
@@ -368,7 +368,7 @@ namespace bridavia
             ClsDeviceProUsb.intinitusb();
             System.Threading.Thread.Sleep(200);
              
-            ClsDeviceProUsb.cardopen(hotelidhex, dttimeStart, dttimeEnd, strlocation);
+            ClsDeviceProUsb.cardopen(inthotelid, dttimeStart, dttimeEnd, strlocation);
             System.Threading.Thread.Sleep(300);
 
 
@@ -877,20 +877,20 @@ namespace bridavia
         private static System.DateTime CardtimefromSend(string strtime)
         {
             //  150620100256
-            System.Text.StringBuilder strkkk = new System.Text.StringBuilder();
-            strkkk.Append(strtime.Substring(0, 4));
-            strkkk.Append("-");
-            strkkk.Append(strtime.Substring(4, 2));
-            strkkk.Append("-");
-            strkkk.Append(strtime.Substring(6, 2));
-            strkkk.Append(" ");
-            strkkk.Append(strtime.Substring(8, 2));
-            strkkk.Append(":");
-            strkkk.Append(strtime.Substring(10, 2));
-            strkkk.Append(":");
-            strkkk.Append(strtime.Substring(12, 2));
+            System.Text.StringBuilder strbuild = new System.Text.StringBuilder();
+            strbuild.Append(strtime.Substring(0, 4));
+            strbuild.Append("-");
+            strbuild.Append(strtime.Substring(4, 2));
+            strbuild.Append("-");
+            strbuild.Append(strtime.Substring(6, 2));
+            strbuild.Append(" ");
+            strbuild.Append(strtime.Substring(8, 2));
+            strbuild.Append(":");
+            strbuild.Append(strtime.Substring(10, 2));
+            strbuild.Append(":");
+            strbuild.Append(strtime.Substring(12, 2));
 
-            strtime = strkkk.ToString();
+            strtime = strbuild.ToString();
 
             DateTime dtworktime = DateTime.Parse(strtime);
             return dtworktime;
