@@ -60,13 +60,13 @@ namespace bridavia
                     return;
                 }
 
-                string stri2 = strre.Substring(10, 4);
-                Int64 i3 = Convert.ToInt32(stri2, 16);
-                i3 = i3 % 16384;
-                stri2 = strre.Substring(8, 2);
-                i3 = i3 + Convert.ToInt32(stri2, 16) * 256 * 256;
+                string strhex = strre.Substring(10, 4);
+                Int64 inthotelid = Convert.ToInt32(strhex, 16);
+                inthotelid = inthotelid % 16384;
+                strhex = strre.Substring(8, 2);
+                inthotelid = inthotelid + Convert.ToInt32(strhex, 16) * 256 * 256;
 
-                txthotelinfo.Text = i3.ToString();
+                txthotelinfo.Text = inthotelid.ToString();
             }
         }
 
