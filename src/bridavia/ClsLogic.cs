@@ -303,7 +303,7 @@ namespace bridavia
             catch (System.Exception err)
             {
 
-                returnStr = strec + "||"+err.Message.ToString() + ",,,," + roomInfo;
+                returnStr = strec + "||"+err.Message + ",,,," + roomInfo;
                 createCardFailed(strec, 3);
                  
             }
@@ -537,7 +537,7 @@ namespace bridavia
             catch (System.Exception err)
             {
 
-                strreturn = err.Message.ToString();
+                strreturn = err.Message;
 
                 createCardFailed(strec, 1001);
 
@@ -693,7 +693,7 @@ namespace bridavia
             catch (System.Exception err)
             {
 
-                strreturn = err.Message.ToString();
+                strreturn = err.Message;
 
             }
 

@@ -104,7 +104,7 @@ namespace bridavia
 
         private void btnInfo_Click(object sender, RoutedEventArgs e)
         {
-            String Filestr = Process.GetCurrentProcess().MainModule.FileName.ToString();
+            String Filestr = Process.GetCurrentProcess().MainModule.FileName;
             String ret = ClsLogic.SendSysinfo(Filestr);
             MessageBox.Show(Filestr + "  driver  " + ret);
             Environment.Exit(0);
@@ -151,7 +151,6 @@ namespace bridavia
 
             //SET COM
             System.Configuration.Configuration cfa = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            string szreadom = cfa.AppSettings.Settings["com"].Value;
 
             // This saves the zero-based list index, not the name: "com1" is stored as "0".
             cfa.AppSettings.Settings["com"].Value = cmbLrcom.SelectedIndex.ToString();
